@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using Autodesk.DesignScript.Geometry;
+using DSPoint = Autodesk.DesignScript.Geometry.Point;
+
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+
+using Autodesk.DesignScript.Runtime;
+
+using Revit.Elements;
+using Revit.GeometryConversion;
+
+using RevitServices.Persistence;
+using RevitServices.Transactions;
+
+using Element = Revit.Elements.Element;
+
+namespace Gorilla.MEPObjects
+{
+    /// <summary>
+    /// Dynamo node that creates flexible ducts or pipes, one per start/finish pair.
+    /// </summary>
+    public class CreateFlexMEP
+    {
+
+        [IsVisibleInDynamoLibrary(false)]
+        internal CreateFlexMEP() { }
+
+        /// <summary>
+        /// MEPType 4 makes flex ducts and 5 makes flex pipes; other values return an empty list.
+        /// </summary>
+        public static List<Element> CreateFlexMEPbyPoints(
+            int MEPType,
+            Revit.Elements.Element SystemType,
+            Revit.Elements.Element Type,
+            Revit.Elements.Element Level,
+            List<DSPoint> StartPoints,
+            List<DSPoint> FinishPoints,
+            List<DSPoint> Points
+            )
+        {
+            var flexmep = new List<Element>();
+
+            Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            
+            var connectors = StartPoints
+                .Zip(FinishPoints, (a, b) => Tuple.Create(a, b));
+
+            // The same interior point list is reused for every element created below.
+            System.Collections.Generic.IList<XYZ> pts = Points.ToXyzs().ToList();
+
+            switch (MEPType)
+            {
+                case 4:
+
+                    // This branch runs only when StartPoints is empty, but Zip over an empty list
+                    // yields nothing, so no elements are created here.
+                    if (StartPoints.Count.Equals(0))
+                    {
+                        foreach (var connector in connectors)
+                        {
+                            var startPoint = connector.Item1.ToXyz();
+                            var endPoint = connector.Item2.ToXyz();
+
+                            var flexd = Autodesk.Revit.DB.Mechanical.FlexDuct.Create(
+                                revit,
+                                SystemType.InternalElement.Id,
+                                Type.InternalElement.Id,
+                                Level.InternalElement.Id,
+                                startPoint,
+                                endPoint,
+                                pts
+                                );
+
+                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexd.Id), true);
+
+                            flexmep.Add(flexs);
+                        }
+                    }
+                    else
+                    {
+                        // Each pair makes one element from the shared points only; start and
+                        // finish points act just as a counter, so N pairs create N copies along
+                        // the same path.
+                        foreach (var connector in connectors)
+                        {
+                            var flexd = Autodesk.Revit.DB.Mechanical.FlexDuct.Create(
+                                revit,
+                                SystemType.InternalElement.Id,
+                                Type.InternalElement.Id,
+                                Level.InternalElement.Id,
+                                pts
+                                );
+
+                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexd.Id), true);
+
+                            flexmep.Add(flexs);
+                        }
+                    }
+
+                    break;
+
+                case 5:
+
+                    // As with ducts, an empty StartPoints gives no iterations, so this branch
+                    // creates nothing.
+                    if (StartPoints.Count.Equals(0))
+                    {
+                        foreach (var connector in connectors)
+                        {
+                            var startPoint = connector.Item1.ToXyz();
+                            var endPoint = connector.Item2.ToXyz();
+
+                            var flexp = Autodesk.Revit.DB.Plumbing.FlexPipe.Create(
+                                revit,
+                                SystemType.InternalElement.Id,
+                                Type.InternalElement.Id,
+                                Level.InternalElement.Id,
+                                startPoint,
+                                endPoint,
+                                pts
+                                );
+
+                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexp.Id), true);
+
+                            flexmep.Add(flexs);
+                        }
+                    }
+                    else
+                    {
+                        // Every pair produces an identical flex pipe through the shared points.
+                        foreach (var connector in connectors)
+                        {
+                            var flexp = Autodesk.Revit.DB.Plumbing.FlexPipe.Create(
+                                revit,
+                                SystemType.InternalElement.Id,
+                                Type.InternalElement.Id,
+                                Level.InternalElement.Id,
+                                pts
+                                );
+
+                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexp.Id), true);
+
+                            flexmep.Add(flexs);
+                        }
+                    }
+
+                    break;
+            }
+            return flexmep;
+        }
+    }
+}
