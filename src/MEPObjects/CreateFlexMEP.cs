@@ -58,9 +58,8 @@ namespace Gorilla.MEPObjects
             {
                 case 4:
 
-                    // This branch runs only when StartPoints is empty, but Zip over an empty list
-                    // yields nothing, so no elements are created here.
-                    if (StartPoints.Count.Equals(0))
+                    // Each start/finish pair makes one element through the shared points.
+                    if (!StartPoints.Count.Equals(0))
                     {
                         foreach (var connector in connectors)
                         {
@@ -84,9 +83,6 @@ namespace Gorilla.MEPObjects
                     }
                     else
                     {
-                        // Each pair makes one element from the shared points only; start and
-                        // finish points act just as a counter, so N pairs create N copies along
-                        // the same path.
                         foreach (var connector in connectors)
                         {
                             var flexd = Autodesk.Revit.DB.Mechanical.FlexDuct.Create(
@@ -107,9 +103,7 @@ namespace Gorilla.MEPObjects
 
                 case 5:
 
-                    // As with ducts, an empty StartPoints gives no iterations, so this branch
-                    // creates nothing.
-                    if (StartPoints.Count.Equals(0))
+                    if (!StartPoints.Count.Equals(0))
                     {
                         foreach (var connector in connectors)
                         {
@@ -133,7 +127,6 @@ namespace Gorilla.MEPObjects
                     }
                     else
                     {
-                        // Every pair produces an identical flex pipe through the shared points.
                         foreach (var connector in connectors)
                         {
                             var flexp = Autodesk.Revit.DB.Plumbing.FlexPipe.Create(

@@ -127,8 +127,7 @@ namespace Gorilla.Routing
             // Returns the node at start, whose next chain leads to end, or null when no route
             // exists, which gives an empty path.
             SearchNode node = PathFinder.FindPath(World, start, end);
-            // Stops at the node whose next is null, so the point for end is never added.
-            while (node != null && node.next != null)
+            while (node != null)
             {
                 //Start vector from the Matrix control point to the bounding box min point
                 Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(node.position.X * x, node.position.Y * y, BB.MinPoint.Z);
@@ -184,7 +183,7 @@ namespace Gorilla.Routing
             }
             // Same search as the 2D node; path points here also scale Z by the cell height.
             SearchNode node = PathFinder.FindPath(World, start , end);
-            while (node != null && node.next != null)
+            while (node != null)
             {
                 //Start vector from the Matrix control point to the bounding box min point
                 Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(node.position.X * x, node.position.Y * y, node.position.Z * z);
