@@ -66,6 +66,8 @@ namespace Autodesk.Revit.DB
 
         public ElementId Id { get; internal set; }
 
+        public Document Document { get; internal set; }
+
         public ElementId LevelId { get; internal set; }
 
         public ElementId GetTypeId()
@@ -92,6 +94,11 @@ namespace Autodesk.Revit.DB
 
         public ProjectLocation ActiveProjectLocation { get; set; }
 
+        /// <summary>
+        /// True while a transaction is open; only then may the model change.
+        /// </summary>
+        public bool IsModifiable { get; internal set; }
+
         public Element GetElement(ElementId id)
         {
             elements.TryGetValue(id, out Element element);
@@ -99,19 +106,40 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>
-        /// Puts an element into the document under a new id, as creating it or loading a model
-        /// does.
+        /// Puts an element into the document under a new id, as loading a model does.
         /// </summary>
         public T Add<T>(T element) where T : Element
         {
             element.Id = new ElementId(++lastId);
+            element.Document = this;
             elements.Add(element.Id, element);
             return element;
         }
 
+        /// <summary>
+        /// Adds an element that a change creates.
+        /// </summary>
+        internal T AddNew<T>(T element) where T : Element
+        {
+            Modify();
+            return Add(element);
+        }
+
         internal void Delete(ElementId id)
         {
+            Modify();
             elements.Remove(id);
+        }
+
+        /// <summary>
+        /// Refuses a change while no transaction is open, as the model does.
+        /// </summary>
+        internal void Modify()
+        {
+            if (!IsModifiable)
+            {
+                throw new InvalidOperationException("The document is changed outside a transaction.");
+            }
         }
     }
 
@@ -270,7 +298,7 @@ namespace Autodesk.Revit.DB
             curve.TypeId = typeId;
             curve.LevelId = levelId;
             curve.ConnectorManager = new ConnectorManager(curve, new[] { start, end });
-            return document.Add(curve);
+            return document.AddNew(curve);
         }
 
         /// <summary>
@@ -322,6 +350,7 @@ namespace Autodesk.Revit.DB
 
         public void Add(ConnectorSet connectors)
         {
+            Document.Modify();
             foreach (Connector connector in connectors)
             {
                 Connectors.Insert(connector);
@@ -331,6 +360,7 @@ namespace Autodesk.Revit.DB
 
         public void Remove(ConnectorSet connectors)
         {
+            Document.Modify();
             foreach (Connector connector in connectors)
             {
                 Connectors.Erase(connector);
@@ -359,7 +389,7 @@ namespace Autodesk.Revit.DB
                 var part = (MEPSystem)MemberwiseClone();
                 part.Connectors = new ConnectorSet();
                 part.Add(network);
-                ids.Add(document.Add(part).Id);
+                ids.Add(document.AddNew(part).Id);
             }
             return ids;
         }
@@ -446,7 +476,7 @@ namespace Autodesk.Revit.DB.Mechanical
 
         public static DuctInsulation Create(Document document, ElementId hostElementId, ElementId insulationTypeId, double thickness)
         {
-            return document.Add(new DuctInsulation(hostElementId, insulationTypeId, thickness));
+            return document.AddNew(new DuctInsulation(hostElementId, insulationTypeId, thickness));
         }
     }
 
@@ -458,7 +488,7 @@ namespace Autodesk.Revit.DB.Mechanical
 
         public static MechanicalSystem Create(Document document, ElementId systemTypeId, string name)
         {
-            return document.Add(new MechanicalSystem(systemTypeId, name));
+            return document.AddNew(new MechanicalSystem(systemTypeId, name));
         }
     }
 
@@ -518,7 +548,7 @@ namespace Autodesk.Revit.DB.Plumbing
 
         public static PipeInsulation Create(Document document, ElementId hostElementId, ElementId insulationTypeId, double thickness)
         {
-            return document.Add(new PipeInsulation(hostElementId, insulationTypeId, thickness));
+            return document.AddNew(new PipeInsulation(hostElementId, insulationTypeId, thickness));
         }
     }
 
@@ -530,7 +560,7 @@ namespace Autodesk.Revit.DB.Plumbing
 
         public static PipingSystem Create(Document document, ElementId systemTypeId, string name)
         {
-            return document.Add(new PipingSystem(systemTypeId, name));
+            return document.AddNew(new PipingSystem(systemTypeId, name));
         }
     }
 
@@ -559,6 +589,7 @@ namespace Autodesk.Revit.DB.Plumbing
 
         private static bool ConnectNearestEnds(Document document, ElementId placeholderId1, ElementId placeholderId2)
         {
+            document.Modify();
             ConnectorSet ends1 = ((MEPCurve)document.GetElement(placeholderId1)).ConnectorManager.Connectors;
             ConnectorSet ends2 = ((MEPCurve)document.GetElement(placeholderId2)).ConnectorManager.Connectors;
             var nearest = ends1.SelectMany(a => ends2, (a, b) => Tuple.Create(a, b))
@@ -698,7 +729,7 @@ namespace Autodesk.Revit.Creation
             {
                 pair.Item1.ConnectTo(pair.Item2);
             }
-            return document.Add(fitting);
+            return document.AddNew(fitting);
         }
     }
 }

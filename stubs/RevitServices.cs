@@ -1,5 +1,6 @@
 // Stand-in for Dynamo for Revit's RevitServices assembly: the DocumentManager through which the
-// host hands the active Revit document to the nodes.
+// host hands the active Revit document to the nodes, and the TransactionManager that opens the
+// document for the changes a node makes.
 namespace RevitServices.Persistence
 {
     /// <summary>
@@ -16,9 +17,27 @@ namespace RevitServices.Persistence
 namespace RevitServices.Transactions
 {
     /// <summary>
-    /// Holds the namespace for the files that import it.
+    /// Opens a transaction on a document for a node's changes and commits it when the node is done.
     /// </summary>
-    public static class NamespaceMarker
+    public class TransactionManager
     {
+        private Autodesk.Revit.DB.Document open;
+
+        public static TransactionManager Instance { get; } = new TransactionManager();
+
+        public void EnsureInTransaction(Autodesk.Revit.DB.Document document)
+        {
+            open = document;
+            document.IsModifiable = true;
+        }
+
+        public void TransactionTaskDone()
+        {
+            if (open != null)
+            {
+                open.IsModifiable = false;
+                open = null;
+            }
+        }
     }
 }

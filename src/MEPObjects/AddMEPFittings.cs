@@ -6,6 +6,7 @@ using Revit.Elements;
 using Autodesk.DesignScript.Runtime;
 
 using RevitServices.Persistence;
+using RevitServices.Transactions;
 
 namespace Gorilla.MEPObjects
 {
@@ -27,6 +28,7 @@ namespace Gorilla.MEPObjects
             var adde = new List<Element>();
 
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var connectors = StartConnector
                 .Zip(FinishConnector, (a, b) => Tuple.Create(a, b));
@@ -41,6 +43,8 @@ namespace Gorilla.MEPObjects
                 Element e = (Element)ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
                 adde.Add(e);
             }
+
+            TransactionManager.Instance.TransactionTaskDone();
 
             return adde;
         }
@@ -58,6 +62,7 @@ namespace Gorilla.MEPObjects
             var adde = new List<Element>();
 
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var connector1 = Connector1.ToArray();
             var connector2 = Connector2.ToArray();
@@ -69,6 +74,8 @@ namespace Gorilla.MEPObjects
                 Element e = (Element)ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
                 adde.Add(e);
             }
+
+            TransactionManager.Instance.TransactionTaskDone();
 
             return adde;
         }
@@ -87,6 +94,7 @@ namespace Gorilla.MEPObjects
             var adde = new List<Element>();
 
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var connector1 = Connector1.ToArray();
             var connector2 = Connector2.ToArray();
@@ -99,6 +107,8 @@ namespace Gorilla.MEPObjects
                 Element e = (Element)ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
                 adde.Add(e);
             }
+
+            TransactionManager.Instance.TransactionTaskDone();
 
             return adde;
         }

@@ -47,6 +47,7 @@ namespace Gorilla.MEPObjects
             var flexmep = new List<Element>();
 
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
             
             var connectors = StartPoints
                 .Zip(FinishPoints, (a, b) => Tuple.Create(a, b));
@@ -145,6 +146,7 @@ namespace Gorilla.MEPObjects
 
                     break;
             }
+            TransactionManager.Instance.TransactionTaskDone();
             return flexmep;
         }
     }

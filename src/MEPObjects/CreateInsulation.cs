@@ -33,6 +33,7 @@ namespace Gorilla.MEPObjects
             Element insulation = null;
 
             Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
             Autodesk.Revit.DB.Element el = null;
             switch (MEPType)
             {
@@ -47,6 +48,8 @@ namespace Gorilla.MEPObjects
                     insulation = (Element)ElementWrapper.ToDSType(revit.GetElement(el.Id), true);
                     break;
             }
+
+            TransactionManager.Instance.TransactionTaskDone();
 
             // Null when MEPType is neither 0 nor 1.
             return insulation;

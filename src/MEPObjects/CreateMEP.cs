@@ -43,6 +43,7 @@ namespace Gorilla.MEPObjects
             var mep = new List<Element>();
 
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             // Pairs by index; unmatched trailing points are dropped.
             var connectors = StartPoints
@@ -144,6 +145,7 @@ namespace Gorilla.MEPObjects
                     
                     break;
             }
+            TransactionManager.Instance.TransactionTaskDone();
             return mep;
         }
     }

@@ -44,6 +44,7 @@ namespace Gorilla.MEPObjects
             var wire = new List<Element>();
 
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var connectors = StartConnector
                 .Zip(FinishConnector, (a, b) => Tuple.Create(a, b));
@@ -82,6 +83,8 @@ namespace Gorilla.MEPObjects
 
                 wire.Add(ws);
             }
+
+            TransactionManager.Instance.TransactionTaskDone();
 
             return wire;
         }

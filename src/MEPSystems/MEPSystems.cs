@@ -2,6 +2,7 @@ using Autodesk.DesignScript.Runtime;
 using Revit.Elements;
 using Revit.GeometryConversion;
 using RevitServices.Persistence;
+using RevitServices.Transactions;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -32,6 +33,7 @@ namespace Gorilla.MEPSystems
             Autodesk.Revit.DB.ElementId DuctOrPipeTypeId = MEPType.InternalElement.Id;
             //Getting Revit Document
             Autodesk.Revit.DB.Document doc = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(doc);
 
             // SystemType 0 creates a piping system and 1 a mechanical air system, with MEPType's
             // id passed as the system type. Any other value returns null without creating
@@ -42,6 +44,7 @@ namespace Gorilla.MEPSystems
                 case 0:
                     //Create Pipe System
                     Revit.Elements.Element PipingSystem = doc.GetElement(Autodesk.Revit.DB.Plumbing.PipingSystem.Create(doc, DuctOrPipeTypeId, Name).Id).ToDSType(true);
+                    TransactionManager.Instance.TransactionTaskDone();
                     // The system is looked up again by id and wrapped with ToDSType(true), which
                     // marks it Revit-owned so Dynamo does not delete it when the graph re-runs.
                     return PipingSystem;
@@ -49,8 +52,10 @@ namespace Gorilla.MEPSystems
                 case 1:
                     //Create Air System
                     Revit.Elements.Element AirSystem = doc.GetElement(Autodesk.Revit.DB.Mechanical.MechanicalSystem.Create(doc, DuctOrPipeTypeId, Name).Id).ToDSType(true);
+                    TransactionManager.Instance.TransactionTaskDone();
                     return AirSystem;
             }
+            TransactionManager.Instance.TransactionTaskDone();
             return null;
         }
         /// <summary>
@@ -66,7 +71,9 @@ namespace Gorilla.MEPSystems
         {
             // Changes the given system in place and hands the same object back so nodes can be
             // chained.
+            TransactionManager.Instance.EnsureInTransaction(DocumentManager.Instance.CurrentDBDocument);
             MEPsystem.Add(connectors);
+            TransactionManager.Instance.TransactionTaskDone();
             return MEPsystem;
         }
         /// <summary>
@@ -81,6 +88,7 @@ namespace Gorilla.MEPSystems
         {
             //Getting/Setting Revit Document
             Autodesk.Revit.DB.Document doc = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(doc);
 
             //Seeing if the system is dividable
             if (MEPSystem.IsSystemDividable())
@@ -88,6 +96,7 @@ namespace Gorilla.MEPSystems
                 //Dividing the system
                 MEPSystem.DivideSystem(doc);
             }
+            TransactionManager.Instance.TransactionTaskDone();
             // The ids DivideSystem returns are not kept, so the output is always the input system
             // object, divided or not.
             return MEPSystem;
@@ -104,7 +113,9 @@ namespace Gorilla.MEPSystems
         public static Autodesk.Revit.DB.MEPSystem RemoveSystem(Autodesk.Revit.DB.MEPSystem MEPSystem, Autodesk.Revit.DB.ConnectorSet connectors)
         {
             // Only the connectors are taken out of the system; the system element itself remains.
+            TransactionManager.Instance.EnsureInTransaction(DocumentManager.Instance.CurrentDBDocument);
             MEPSystem.Remove(connectors);
+            TransactionManager.Instance.TransactionTaskDone();
 
             return MEPSystem;
         }

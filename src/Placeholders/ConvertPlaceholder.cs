@@ -27,6 +27,7 @@ namespace Gorilla.Placeholders
         public static List<Element> ConvertPipePlaceholders(List<Element> pipePlaceholders)
         {
             Document doc = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(doc);
 
             List<Element> pipes = new List<Element>();
 
@@ -43,11 +44,13 @@ namespace Gorilla.Placeholders
                 Element output = doc.GetElement(outputId).ToDSType(true);
                 pipes.Add(output);
             }
+            TransactionManager.Instance.TransactionTaskDone();
             return pipes;
         }
         public static List<Element> ConvertDuctPlaceholders(List<Element> ductPlaceholders)
         {
             Document doc = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(doc);
 
             List<Element> ducts = new List<Element>();
 
@@ -59,6 +62,7 @@ namespace Gorilla.Placeholders
                 Element output = doc.GetElement(outputId).ToDSType(true);
                 ducts.Add(output);
             }
+            TransactionManager.Instance.TransactionTaskDone();
             return ducts;
         }
     }

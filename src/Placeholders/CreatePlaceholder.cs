@@ -47,6 +47,7 @@ namespace Gorilla.Placeholders
             )
         {
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var placeholderIds = new List<ElementId>();
 
@@ -89,6 +90,7 @@ namespace Gorilla.Placeholders
 
                     }
 
+                    TransactionManager.Instance.TransactionTaskDone();
                     // Returns from inside the case, so the final return is reached only for an
                     // unrecognised MEPType.
                     return placeholderIds;
@@ -115,9 +117,11 @@ namespace Gorilla.Placeholders
 
                         placeholderDuct.Add(placeholderD);
                     }
+                    TransactionManager.Instance.TransactionTaskDone();
                     return placeholderIds;
             }
                 
+            TransactionManager.Instance.TransactionTaskDone();
             return placeholderIds;
         }
 
@@ -131,6 +135,7 @@ namespace Gorilla.Placeholders
             )
         {
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var placeholderIds = new List<ElementId>();
 
@@ -140,6 +145,7 @@ namespace Gorilla.Placeholders
                 Placeholder1.InternalElement.Id,
                 Placeholder2.InternalElement.Id
                 );
+            TransactionManager.Instance.TransactionTaskDone();
             return placeholderIds;
         }
 
@@ -154,6 +160,7 @@ namespace Gorilla.Placeholders
             )
         {
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var placeholderIds = new List<ElementId>();
 
@@ -162,6 +169,7 @@ namespace Gorilla.Placeholders
                 Placeholder1.InternalElement.Id,
                 Placeholder2.InternalElement.Id
                 );
+            TransactionManager.Instance.TransactionTaskDone();
             return placeholderIds;
         }
         /// <summary>
@@ -175,6 +183,7 @@ namespace Gorilla.Placeholders
             )
         {
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
+            TransactionManager.Instance.EnsureInTransaction(revit);
 
             var placeholderIds = new List<ElementId>();
 
@@ -183,6 +192,7 @@ namespace Gorilla.Placeholders
                 Placeholder1.InternalElement.Id,
                 Placeholder2.InternalElement.Id
                 );
+            TransactionManager.Instance.TransactionTaskDone();
             return placeholderIds;
             
         }
