@@ -73,6 +73,18 @@ namespace Tests
         }
 
         [Fact]
+        public void SearchTakesTheCheapestCellFirst()
+        {
+            var heap = new MinHeap();
+            var first = new SearchNode(new Point3D(0, 0, 0), 1, 0, null);
+            heap.Add(first);
+            heap.ExtractFirst();
+            heap.Add(new SearchNode(new Point3D(1, 0, 0), 5, 1, first));
+            heap.Add(new SearchNode(new Point3D(0, 1, 0), 3, 1, first));
+            Assert.Equal(3, heap.ExtractFirst().cost);
+        }
+
+        [Fact]
         public void RoutingEdgeCases()
         {
             var wall = Cuboid.ByCorners(P(23, -1, -1), P(32, 60, 1));

@@ -22,7 +22,7 @@ namespace Gorilla.Routing
                 listHead = item;
                 return;
             }
-            else if (listHead.next == null && item.cost <= listHead.cost)
+            else if (item.cost <= listHead.cost)
             {
                 item.nextListElem = listHead;
                 listHead = item;
