@@ -10,8 +10,8 @@ namespace Tests
 {
     public class RoutingTests
     {
-        // Accuracy 4 makes 5 cells a side, each 40 / 4 + 1 = 11 wide.
-        private static readonly BoundingBox Flat = BoundingBox.ByCorners(P(0, 0, 0), P(40, 40, 0));
+        // Accuracy 4 makes 5 cells a side, each 40 / 4 + 1 = 11 wide, standing from Z 5 to 10.
+        private static readonly BoundingBox Flat = BoundingBox.ByCorners(P(0, 0, 5), P(40, 40, 10));
 
         // Accuracy 2 makes 3 cells a side, each 20 / 2 + 1 = 11 wide.
         private static readonly BoundingBox Deep = BoundingBox.ByCorners(P(0, 0, 0), P(20, 20, 20));
@@ -49,13 +49,14 @@ namespace Tests
         [Fact]
         public void RoutesAroundAWallInTwoDimensions()
         {
-            // Blocks cells X 2, Y 0 to 3, leaving Y 4 open.
-            var wall = Cuboid.ByCorners(P(23, 1, -1), P(32, 40, 1));
+            // Blocks cells X 2, Y 0 to 3, leaving Y 4 open; the route runs on the box's base.
+            var wall = Cuboid.ByCorners(P(23, 1, 6), P(32, 40, 9));
             var route = Corners(DynamoWorld.PathFind2D(Flat, DynamoWorld.RoutePoint(4, 4, 0), DynamoWorld.RoutePoint(0, 0, 0), DynamoWorld.RoutePoint(4, 0, 0), new List<Geometry> { wall }));
 
-            Assert.Equal((0.0, 0.0, 0.0), route.First());
-            Assert.Equal((44.0, 0.0, 0.0), route.Last());
-            Assert.Contains((22.0, 44.0, 0.0), route);
+            Assert.Equal((0.0, 0.0, 5.0), route.First());
+            Assert.Equal((44.0, 0.0, 5.0), route.Last());
+            Assert.Contains((22.0, 44.0, 5.0), route);
+            Assert.All(route, p => Assert.Equal(5.0, p.Item3));
             Assert.DoesNotContain(route, p => p.Item1 == 22 && p.Item2 < 44);
         }
 
@@ -87,7 +88,7 @@ namespace Tests
         [Fact]
         public void RoutingEdgeCases()
         {
-            var wall = Cuboid.ByCorners(P(23, -1, -1), P(32, 60, 1));
+            var wall = Cuboid.ByCorners(P(23, -1, 6), P(32, 60, 9));
             Assert.Empty(DynamoWorld.PathFind2D(Flat, DynamoWorld.RoutePoint(4, 4, 0), DynamoWorld.RoutePoint(0, 0, 0), DynamoWorld.RoutePoint(4, 0, 0), new List<Geometry> { wall }));
 
             Assert.Throws<OverflowException>(() => DynamoWorld.PathFind3D(Deep, DynamoWorld.RoutePoint(2, 0, 2), null, null, new List<Geometry>()));

@@ -100,8 +100,8 @@ namespace Gorilla.Routing
             {
                 for (int yIndex = 0; yIndex <= Accuracy.Y; yIndex++)
                 {
-                    Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(xIndex * x, yIndex * y, BB.MinPoint.Z);
-                    Autodesk.DesignScript.Geometry.Vector EndVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(x,y,BB.MinPoint.Z);
+                    Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(xIndex * x, yIndex * y, 0);
+                    Autodesk.DesignScript.Geometry.Vector EndVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(x,y,cuboid.Height);
                     Debug.WriteLine("{0} {1}", xIndex, yIndex);
                     Autodesk.DesignScript.Geometry.Point StartCornerPoint = BB.MinPoint.Add(StartVector);
                     Autodesk.DesignScript.Geometry.Point EndCornerPoint = StartCornerPoint.Add(EndVector);
@@ -130,7 +130,7 @@ namespace Gorilla.Routing
             while (node != null)
             {
                 //Start vector from the Matrix control point to the bounding box min point
-                Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(node.position.X * x, node.position.Y * y, BB.MinPoint.Z);
+                Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(node.position.X * x, node.position.Y * y, 0);
                 //Creating the Control Point in world cordinates, which is 0,0
                 Autodesk.DesignScript.Geometry.Point PointList = BB.MinPoint.Add(StartVector);
                 Debug.WriteLine("{0} {1} {2}", node.position.X, node.position.Y, node.position.Z);
