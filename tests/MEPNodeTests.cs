@@ -80,15 +80,15 @@ namespace Tests
         }
 
         [Fact]
-        public void SharedCoordinatesMirrorXAndYThroughTheOrigin()
+        public void SharedCoordinatesMoveXAndYByTheOrigin()
         {
             doc.ActiveProjectLocation = new ProjectLocation(new XYZ(100, 50, 0));
             Point point = Points.ConvertSharedPoints(P(30, 20, 5));
-            Assert.Equal((70.0, 30.0, 5.0), (point.X, point.Y, point.Z));
+            Assert.Equal((130.0, 70.0, 5.0), (point.X, point.Y, point.Z));
 
             var box = Gorilla.Dynaworks.BoundingBox.ConvertSharedBoundingBox(Autodesk.DesignScript.Geometry.BoundingBox.ByCorners(P(10, 20, 0), P(30, 40, 5)));
-            Assert.Equal((70.0, 10.0, 0.0), (box.MinPoint.X, box.MinPoint.Y, box.MinPoint.Z));
-            Assert.Equal((90.0, 30.0, 5.0), (box.MaxPoint.X, box.MaxPoint.Y, box.MaxPoint.Z));
+            Assert.Equal((110.0, 70.0, 0.0), (box.MinPoint.X, box.MinPoint.Y, box.MinPoint.Z));
+            Assert.Equal((130.0, 90.0, 5.0), (box.MaxPoint.X, box.MaxPoint.Y, box.MaxPoint.Z));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using Autodesk.DesignScript.Geometry;
 using Autodesk.DesignScript.Runtime;
 using Autodesk.Revit.DB;
+using Revit.GeometryConversion;
 using RevitServices.Persistence;
 using System;
 using System.Runtime.CompilerServices;
@@ -35,16 +36,16 @@ namespace Gorilla.Dynaworks
             Autodesk.DesignScript.Geometry.Point PointMax = BoundingBox.MaxPoint;
             Autodesk.DesignScript.Geometry.Point PointMin = BoundingBox.MinPoint;
 
-            //Getting the Revit shared origin
-            XYZ sharedOrigin = doc.ActiveProjectLocation.GetTotalTransform().Origin;
+            //Getting the Revit shared origin, in Dynamo units
+            Autodesk.DesignScript.Geometry.Point sharedOrigin = doc.ActiveProjectLocation.GetTotalTransform().Origin.ToPoint();
 
             //Converting the Shared Points into "proper points"
             //What proper really is depends on the units, but Revit and Dynamo will now be the same
             //Proper in that sense means it's the actual right point on the model
-            Autodesk.DesignScript.Geometry.Point sharedMinPoint = Autodesk.DesignScript.Geometry.Point.ByCoordinates(sharedOrigin.X- PointMin.X, sharedOrigin.Y - PointMin.Y, PointMin.Z);
-            // X and Y are mirrored through the shared origin (origin minus point) and Z is kept,
-            // e.g. origin X 100 and min X 30 give 70.
-            Autodesk.DesignScript.Geometry.Point sharedMaxPoint = Autodesk.DesignScript.Geometry.Point.ByCoordinates(sharedOrigin.X - PointMax.X, sharedOrigin.Y - PointMax.Y, PointMax.Z);
+            Autodesk.DesignScript.Geometry.Point sharedMinPoint = Autodesk.DesignScript.Geometry.Point.ByCoordinates(sharedOrigin.X + PointMin.X, sharedOrigin.Y + PointMin.Y, PointMin.Z);
+            // X and Y are moved by the shared origin and Z is kept, e.g. origin X 100 and min X 30
+            // give 130.
+            Autodesk.DesignScript.Geometry.Point sharedMaxPoint = Autodesk.DesignScript.Geometry.Point.ByCoordinates(sharedOrigin.X + PointMax.X, sharedOrigin.Y + PointMax.Y, PointMax.Z);
 
             //Creating the Dynamo Shared BoundingBox Object
             Autodesk.DesignScript.Geometry.BoundingBox output = Autodesk.DesignScript.Geometry.BoundingBox.ByCorners(sharedMinPoint, sharedMaxPoint);
