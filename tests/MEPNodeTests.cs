@@ -141,6 +141,9 @@ namespace Tests
                 AssertAt(10, 5 * i, 0, ends[1].Origin);
                 AssertAt(5, 2, 0, Assert.Single((IList<XYZ>)flex.Points));
             }
+
+            var alone = (MEPCurve)Assert.Single(CreateFlexMEP.CreateFlexMEPbyPoints(mepType, systemType, type, level, new List<Point>(), new List<Point>(), starts)).InternalElement;
+            AssertAt(0, 5, 0, alone.ConnectorManager.Connectors.Last().Origin);
         }
 
         [Theory]

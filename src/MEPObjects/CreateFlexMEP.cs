@@ -23,7 +23,8 @@ using Element = Revit.Elements.Element;
 namespace Gorilla.MEPObjects
 {
     /// <summary>
-    /// Dynamo node that creates flexible ducts or pipes, one per start/finish pair.
+    /// Dynamo node that creates flexible ducts or pipes, one per start/finish pair, or one through
+    /// the points alone when there are no start points.
     /// </summary>
     public class CreateFlexMEP
     {
@@ -84,7 +85,9 @@ namespace Gorilla.MEPObjects
                     }
                     else
                     {
-                        foreach (var connector in connectors)
+                        // With no start points there are no pairs, so one element runs through the
+                        // points alone.
+                        foreach (var connector in connectors.DefaultIfEmpty())
                         {
                             var flexd = Autodesk.Revit.DB.Mechanical.FlexDuct.Create(
                                 revit,
@@ -128,7 +131,9 @@ namespace Gorilla.MEPObjects
                     }
                     else
                     {
-                        foreach (var connector in connectors)
+                        // With no start points there are no pairs, so one element runs through the
+                        // points alone.
+                        foreach (var connector in connectors.DefaultIfEmpty())
                         {
                             var flexp = Autodesk.Revit.DB.Plumbing.FlexPipe.Create(
                                 revit,
