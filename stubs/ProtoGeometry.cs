@@ -58,7 +58,7 @@ namespace Autodesk.DesignScript.Geometry
         }
     }
 
-    public class Vector
+    public class Vector : IDisposable
     {
         private Vector(double x, double y, double z)
         {
@@ -76,6 +76,10 @@ namespace Autodesk.DesignScript.Geometry
         public static Vector ByCoordinates(double x, double y, double z)
         {
             return new Vector(x, y, z);
+        }
+
+        public void Dispose()
+        {
         }
     }
 

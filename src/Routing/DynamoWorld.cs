@@ -82,6 +82,15 @@ namespace Gorilla.Routing
                             }
                             World.MarkPosition(positionCheck, false);
                         }
+                        //Disposing of the cell's vectors and corners, and of its cube when it is free
+                        StartVector.Dispose();
+                        EndVector.Dispose();
+                        StartCornerPoint.Dispose();
+                        EndCornerPoint.Dispose();
+                        if (World.PositionIsFree(positionCheck))
+                        {
+                            cube.Dispose();
+                        }
 
                     }
                 }
