@@ -66,7 +66,7 @@ namespace Autodesk.Revit.DB
 
         public ElementId Id { get; internal set; }
 
-        public Document Document { get; internal set; }
+        internal Document Document { get; set; }
 
         public ElementId LevelId { get; internal set; }
 
@@ -97,7 +97,7 @@ namespace Autodesk.Revit.DB
         /// <summary>
         /// True while a transaction is open; only then may the model change.
         /// </summary>
-        public bool IsModifiable { get; internal set; }
+        internal bool IsModifiable { get; set; }
 
         public Element GetElement(ElementId id)
         {
