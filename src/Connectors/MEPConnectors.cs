@@ -51,7 +51,7 @@ namespace Gorilla.Connectors
             {
                 // Wire is read through its MEPCurve base, so it takes the same ConnectorManager
                 // path as pipes and ducts.
-                OutConnectorSet = ((MEPCurve)((Autodesk.Revit.DB.Electrical.Wire)element)).ConnectorManager.Connectors;
+                OutConnectorSet = ((Autodesk.Revit.DB.Electrical.Wire)element).ConnectorManager.Connectors;
             }
             else
             {
@@ -105,7 +105,7 @@ namespace Gorilla.Connectors
             }
             else if (element is Autodesk.Revit.DB.Electrical.Wire)
             {
-                ConnectorSet = ((MEPCurve)((Autodesk.Revit.DB.Electrical.Wire)element)).ConnectorManager.Connectors;
+                ConnectorSet = ((Autodesk.Revit.DB.Electrical.Wire)element).ConnectorManager.Connectors;
                 foreach (Autodesk.Revit.DB.Connector conn in ConnectorSet)
                 {
                     ConnectorList.Add(conn);

@@ -40,7 +40,7 @@ namespace Gorilla.MEPObjects
                 Autodesk.Revit.DB.FamilyInstance fi = revit.Create.NewElbowFitting(connector.Item1, connector.Item2);
                 // The true flag marks the wrapper as Revit-owned, so Dynamo does not delete the
                 // element when the node re-runs.
-                Element e = (Element)ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
+                Element e = ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
                 adde.Add(e);
             }
 
@@ -71,7 +71,7 @@ namespace Gorilla.MEPObjects
             for (int i = 0; i < connector1.Length; i++)
             {
                 Autodesk.Revit.DB.FamilyInstance fi = revit.Create.NewTeeFitting(connector1[i], connector2[i], connector3[i]);
-                Element e = (Element)ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
+                Element e = ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
                 adde.Add(e);
             }
 
@@ -104,7 +104,7 @@ namespace Gorilla.MEPObjects
             for (int i = 0; i < connector1.Length; i++)
             {
                 Autodesk.Revit.DB.FamilyInstance fi = revit.Create.NewCrossFitting(connector1[i], connector2[i], connector3[i], connector4[i]);
-                Element e = (Element)ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
+                Element e = ElementWrapper.ToDSType(revit.GetElement(fi.Id), true);
                 adde.Add(e);
             }
 

@@ -78,7 +78,7 @@ namespace Gorilla.MEPObjects
                                 pts
                                 );
 
-                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexd.Id), true);
+                            var flexs = ElementWrapper.ToDSType(revit.GetElement(flexd.Id), true);
 
                             flexmep.Add(flexs);
                         }
@@ -97,7 +97,7 @@ namespace Gorilla.MEPObjects
                                 pts
                                 );
 
-                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexd.Id), true);
+                            var flexs = ElementWrapper.ToDSType(revit.GetElement(flexd.Id), true);
 
                             flexmep.Add(flexs);
                         }
@@ -124,7 +124,7 @@ namespace Gorilla.MEPObjects
                                 pts
                                 );
 
-                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexp.Id), true);
+                            var flexs = ElementWrapper.ToDSType(revit.GetElement(flexp.Id), true);
 
                             flexmep.Add(flexs);
                         }
@@ -143,7 +143,7 @@ namespace Gorilla.MEPObjects
                                 pts
                                 );
 
-                            var flexs = (Element)ElementWrapper.ToDSType(revit.GetElement(flexp.Id), true);
+                            var flexs = ElementWrapper.ToDSType(revit.GetElement(flexp.Id), true);
 
                             flexmep.Add(flexs);
                         }

@@ -41,11 +41,11 @@ namespace Gorilla.MEPObjects
                     // The insulation type must match the host category: a duct insulation type for
                     // a duct.
                     el = DuctInsulation.Create(revit, MEPItem.InternalElement.Id, InsulationType.InternalElement.Id, Thickness);
-                    insulation = (Element)ElementWrapper.ToDSType(revit.GetElement(el.Id), true);
+                    insulation = ElementWrapper.ToDSType(revit.GetElement(el.Id), true);
                     break;
                 case 1:
                     el = PipeInsulation.Create(revit, MEPItem.InternalElement.Id, InsulationType.InternalElement.Id, Thickness);
-                    insulation = (Element)ElementWrapper.ToDSType(revit.GetElement(el.Id), true);
+                    insulation = ElementWrapper.ToDSType(revit.GetElement(el.Id), true);
                     break;
             }
 

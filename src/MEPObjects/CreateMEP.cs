@@ -68,7 +68,7 @@ namespace Gorilla.MEPObjects
                                 endPoint
                                 );
 
-                            var ds = (Element)ElementWrapper.ToDSType(revit.GetElement(dc.Id), true);
+                            var ds = ElementWrapper.ToDSType(revit.GetElement(dc.Id), true);
 
                             mep.Add(ds);
                         }
@@ -91,7 +91,7 @@ namespace Gorilla.MEPObjects
                                 endPoint
                                 );
 
-                            var ps = (Element)ElementWrapper.ToDSType(revit.GetElement(pc.Id), true);
+                            var ps = ElementWrapper.ToDSType(revit.GetElement(pc.Id), true);
 
                             mep.Add(ps);
                         }
@@ -116,7 +116,7 @@ namespace Gorilla.MEPObjects
                                 Level.InternalElement.Id
                                 );
 
-                            var cs = (Element)ElementWrapper.ToDSType(revit.GetElement(cc.Id), true);
+                            var cs = ElementWrapper.ToDSType(revit.GetElement(cc.Id), true);
 
                             mep.Add(cs);
                         }
@@ -138,7 +138,7 @@ namespace Gorilla.MEPObjects
                                 Level.InternalElement.Id
                                 );
 
-                            var cs = (Element)ElementWrapper.ToDSType(revit.GetElement(cc.Id), true);
+                            var cs = ElementWrapper.ToDSType(revit.GetElement(cc.Id), true);
 
                             mep.Add(cs);
                         }

@@ -79,7 +79,7 @@ namespace Gorilla.MEPObjects
                     connector.Item1,
                     connector.Item2
                     );
-                var ws = (Element)ElementWrapper.ToDSType(revit.GetElement(wr.Id), true);
+                var ws = ElementWrapper.ToDSType(revit.GetElement(wr.Id), true);
 
                 wire.Add(ws);
             }
