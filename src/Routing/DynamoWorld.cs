@@ -23,13 +23,11 @@ namespace Gorilla.Routing
 		/// </summary>
 		public static Point3D RoutePoint(int X, int Y, int Z)
 		{
-			Point3D PathFinder = new Point3D(X, Y, Z);
-			return PathFinder;
+			return new Point3D(X, Y, Z);
 		}
 		public static bool Position(World World, Point3D RoutePoint)
 		{
-			bool Position = World.PositionIsFree(RoutePoint);
-			return Position;
+			return World.PositionIsFree(RoutePoint);
 		}
         /// <summary>
         /// Returns the cubes of the cells that touch any geometry, for previewing the obstacle
@@ -69,9 +67,7 @@ namespace Gorilla.Routing
                         // World's initial state.
                         foreach (Autodesk.DesignScript.Geometry.Geometry geom in geometry)
                         {
-                            bool FirstIntersection = false;
-                            FirstIntersection = cube.DoesIntersect(geom); //Intersection between actual geometry and bounding box
-                            if(FirstIntersection == true)
+                            if (cube.DoesIntersect(geom)) //Intersection between actual geometry and bounding box
                             {
                                 World.MarkPosition(positionCheck, true);
                                 Debug.WriteLine("{0}", true);
@@ -119,9 +115,7 @@ namespace Gorilla.Routing
                     Point3D positionCheck = new Point3D(xIndex, yIndex,0);
                     foreach (Autodesk.DesignScript.Geometry.Geometry geom in geometry)
                     {
-                        bool FirstIntersection = false;
-                        FirstIntersection = cube.DoesIntersect(geom); //Intersection between actual geometry and bounding box
-                        if (FirstIntersection == true)
+                        if (cube.DoesIntersect(geom)) //Intersection between actual geometry and bounding box
                         {
                             World.MarkPosition(positionCheck, true);
                             Debug.WriteLine("{0}", true);
@@ -141,12 +135,12 @@ namespace Gorilla.Routing
                 //Start vector from the Matrix control point to the bounding box min point
                 Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(node.position.X * x, node.position.Y * y, 0);
                 //Creating the Control Point in world cordinates, which is 0,0
-                Autodesk.DesignScript.Geometry.Point PointList = BB.MinPoint.Add(StartVector);
+                Autodesk.DesignScript.Geometry.Point pathPoint = BB.MinPoint.Add(StartVector);
                 Debug.WriteLine("{0} {1} {2}", node.position.X, node.position.Y, node.position.Z);
                 node = node.next;
                 // Points are cell min corners, MinPoint plus index times cell size: index 3 with
                 // size 11 lies 33 along that axis.
-                path.Add(PointList);
+                path.Add(pathPoint);
             }
             return path;
         }
@@ -174,9 +168,7 @@ namespace Gorilla.Routing
                         Point3D positionCheck = new Point3D(xIndex, yIndex, zIndex);
                         foreach (Autodesk.DesignScript.Geometry.Geometry geom in geometry)
                         {
-                            bool FirstIntersection = false;
-                            FirstIntersection = cube.DoesIntersect(geom); //Intersection between actual geometry and bounding box
-                            if (FirstIntersection == true)
+                            if (cube.DoesIntersect(geom)) //Intersection between actual geometry and bounding box
                             {
                                 World.MarkPosition(positionCheck, true);
                                 Debug.WriteLine("{0}", true);
@@ -197,10 +189,10 @@ namespace Gorilla.Routing
                 //Start vector from the Matrix control point to the bounding box min point
                 Autodesk.DesignScript.Geometry.Vector StartVector = Autodesk.DesignScript.Geometry.Vector.ByCoordinates(node.position.X * x, node.position.Y * y, node.position.Z * z);
                 //Creating the Control Point in world cordinates, which is 0,0
-                Autodesk.DesignScript.Geometry.Point PointList = BB.MinPoint.Add(StartVector);
+                Autodesk.DesignScript.Geometry.Point pathPoint = BB.MinPoint.Add(StartVector);
                 Debug.WriteLine("{0} {1} {2}", node.position.X, node.position.Y, node.position.Z);
                 node = node.next;
-                path.Add(PointList);
+                path.Add(pathPoint);
             }
             return path;
         }
