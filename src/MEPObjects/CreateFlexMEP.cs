@@ -50,7 +50,7 @@ namespace Gorilla.MEPObjects
             Autodesk.Revit.DB.Document revit = DocumentManager.Instance.CurrentDBDocument;
             TransactionManager.Instance.EnsureInTransaction(revit);
             
-            var connectors = StartPoints
+            var pointPairs = StartPoints
                 .Zip(FinishPoints, (a, b) => Tuple.Create(a, b));
 
             // The same interior point list is reused for every element created below.
@@ -63,10 +63,10 @@ namespace Gorilla.MEPObjects
                     // Each start/finish pair makes one element through the shared points.
                     if (!StartPoints.Count.Equals(0))
                     {
-                        foreach (var connector in connectors)
+                        foreach (var pointPair in pointPairs)
                         {
-                            var startPoint = connector.Item1.ToXyz();
-                            var endPoint = connector.Item2.ToXyz();
+                            var startPoint = pointPair.Item1.ToXyz();
+                            var endPoint = pointPair.Item2.ToXyz();
 
                             var flexd = Autodesk.Revit.DB.Mechanical.FlexDuct.Create(
                                 revit,
@@ -87,7 +87,7 @@ namespace Gorilla.MEPObjects
                     {
                         // With no start points there are no pairs, so one element runs through the
                         // points alone.
-                        foreach (var connector in connectors.DefaultIfEmpty())
+                        foreach (var pointPair in pointPairs.DefaultIfEmpty())
                         {
                             var flexd = Autodesk.Revit.DB.Mechanical.FlexDuct.Create(
                                 revit,
@@ -109,10 +109,10 @@ namespace Gorilla.MEPObjects
 
                     if (!StartPoints.Count.Equals(0))
                     {
-                        foreach (var connector in connectors)
+                        foreach (var pointPair in pointPairs)
                         {
-                            var startPoint = connector.Item1.ToXyz();
-                            var endPoint = connector.Item2.ToXyz();
+                            var startPoint = pointPair.Item1.ToXyz();
+                            var endPoint = pointPair.Item2.ToXyz();
 
                             var flexp = Autodesk.Revit.DB.Plumbing.FlexPipe.Create(
                                 revit,
@@ -133,7 +133,7 @@ namespace Gorilla.MEPObjects
                     {
                         // With no start points there are no pairs, so one element runs through the
                         // points alone.
-                        foreach (var connector in connectors.DefaultIfEmpty())
+                        foreach (var pointPair in pointPairs.DefaultIfEmpty())
                         {
                             var flexp = Autodesk.Revit.DB.Plumbing.FlexPipe.Create(
                                 revit,

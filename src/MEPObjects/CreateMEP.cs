@@ -46,17 +46,17 @@ namespace Gorilla.MEPObjects
             TransactionManager.Instance.EnsureInTransaction(revit);
 
             // Pairs by index; unmatched trailing points are dropped.
-            var connectors = StartPoints
+            var pointPairs = StartPoints
                 .Zip(FinishPoints, (a, b) => Tuple.Create(a, b));
       
             switch (MEPType)
             {
                 case 0:
 
-                        foreach (var connector in connectors)
+                        foreach (var pointPair in pointPairs)
                         {
-                            var startPoint = connector.Item1.ToXyz();
-                            var endPoint = connector.Item2.ToXyz();
+                            var startPoint = pointPair.Item1.ToXyz();
+                            var endPoint = pointPair.Item2.ToXyz();
 
                             // Ducts and pipes need a system type, type and level.
                             var dc = Autodesk.Revit.DB.Mechanical.Duct.Create(
@@ -77,10 +77,10 @@ namespace Gorilla.MEPObjects
 
                 case 1:
 
-                        foreach (var connector in connectors)
+                        foreach (var pointPair in pointPairs)
                         {
-                            var startPoint = connector.Item1.ToXyz();
-                            var endPoint = connector.Item2.ToXyz();
+                            var startPoint = pointPair.Item1.ToXyz();
+                            var endPoint = pointPair.Item2.ToXyz();
 
                             var pc = Autodesk.Revit.DB.Plumbing.Pipe.Create(
                                 revit,
@@ -100,10 +100,10 @@ namespace Gorilla.MEPObjects
 
                 case 2:
 
-                        foreach (var connector in connectors)
+                        foreach (var pointPair in pointPairs)
                         {
-                            var startPoint = connector.Item1.ToXyz();
-                            var endPoint = connector.Item2.ToXyz();
+                            var startPoint = pointPair.Item1.ToXyz();
+                            var endPoint = pointPair.Item2.ToXyz();
 
                             // Cable trays and conduits take no system type, so SystemType is
                             // ignored for types 2 and 3, and the level comes after the points
@@ -125,10 +125,10 @@ namespace Gorilla.MEPObjects
 
                 case 3:
 
-                        foreach (var connector in connectors)
+                        foreach (var pointPair in pointPairs)
                         {
-                            var startPoint = connector.Item1.ToXyz();
-                            var endPoint = connector.Item2.ToXyz();
+                            var startPoint = pointPair.Item1.ToXyz();
+                            var endPoint = pointPair.Item2.ToXyz();
 
                             var cc = Autodesk.Revit.DB.Electrical.Conduit.Create(
                                 revit,

@@ -51,12 +51,12 @@ namespace Gorilla.Placeholders
 
             var placeholderIds = new List<ElementId>();
 
-            var placeholderSys = new List<Autodesk.Revit.DB.Plumbing.Pipe>();
+            var placeholderPipes = new List<Autodesk.Revit.DB.Plumbing.Pipe>();
             var placeholderDuct = new List<Autodesk.Revit.DB.Mechanical.Duct>();
 
             // Zip pairs points by index and stops at the shorter list, so extra start or finish
             // points are silently ignored; 3 starts and 2 finishes give 2 placeholders.
-            var connectors = StartPoint
+            var pointPairs = StartPoint
                 .Zip(FinishPoint, (a, b) => Tuple.Create(a, b));
 
             // These tuples and the typed lists below are filled but never read; only
@@ -67,10 +67,10 @@ namespace Gorilla.Placeholders
             {
                 case 0:
 
-                    foreach (var connector in connectors)
+                    foreach (var pointPair in pointPairs)
                     {
-                        var centerPoint1 = connector.Item1.ToXyz();
-                        var centerPoint2 = connector.Item2.ToXyz();
+                        var centerPoint1 = pointPair.Item1.ToXyz();
+                        var centerPoint2 = pointPair.Item2.ToXyz();
                         // The same system, type and level ids are used for every segment; each
                         // pair of points becomes one straight placeholder.
                         var placeholderP = Autodesk.Revit.DB.Plumbing.Pipe.CreatePlaceholder(
@@ -84,9 +84,9 @@ namespace Gorilla.Placeholders
 
                         placeholderIds.Add(placeholderP.Id);
 
-                        placeholderWithPoints.Add(Tuple.Create(connector.Item1, connector.Item2, placeholderP.Id));
+                        placeholderWithPoints.Add(Tuple.Create(pointPair.Item1, pointPair.Item2, placeholderP.Id));
 
-                        placeholderSys.Add(placeholderP);
+                        placeholderPipes.Add(placeholderP);
 
                     }
 
@@ -97,10 +97,10 @@ namespace Gorilla.Placeholders
 
                 case 1:
 
-                    foreach (var connector in connectors)
+                    foreach (var pointPair in pointPairs)
                     {
-                        var centerPoint1 = connector.Item1.ToXyz();
-                        var centerPoint2 = connector.Item2.ToXyz();
+                        var centerPoint1 = pointPair.Item1.ToXyz();
+                        var centerPoint2 = pointPair.Item2.ToXyz();
                         // The PipeTypeId argument is passed as the duct type here, so for MEPType
                         // 1 it must hold a duct type.
                         var placeholderD = Autodesk.Revit.DB.Mechanical.Duct.CreatePlaceholder(
@@ -113,7 +113,7 @@ namespace Gorilla.Placeholders
                             );
 
                         placeholderIds.Add(placeholderD.Id);
-                        placeholderWithPoints.Add(Tuple.Create(connector.Item1, connector.Item2, placeholderD.Id));
+                        placeholderWithPoints.Add(Tuple.Create(pointPair.Item1, pointPair.Item2, placeholderD.Id));
 
                         placeholderDuct.Add(placeholderD);
                     }
